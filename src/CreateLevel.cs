@@ -228,7 +228,7 @@ public class CreateLevel : MonoSingleton<CreateLevel>
 
         float RotatePointSpeed = 0.0005f;
         float playPoint = PlayerController.instance.splineController.RelativePosition;
-        // The player start is moved back by the whole layout length, this run plus both door gaps.
+        // The player keeps the whole layout length, this run plus both door gaps, for its progress.
         PlayerController.instance.SetInitPosition(maxRoad + DoorLength + SecondDoorLength);
         UpdateUseObstacle(level);
         int SpecialType = useSpecial[Random.Range(0, useSpecial.Length)];

@@ -53,7 +53,7 @@ public class SoundManager : MonoSingleton<SoundManager>
     /// <param name="name">音乐的名字</param>
     /// <param name="type">是音效0，还是音乐1</param>
     /// <param name="loop">是否循环</param>
-    public void Play(string name,int type, float volume = 1, bool loop = false)
+    public void Play(string name, int type = 0, float volume = 1, bool loop = false)
     {
         //如果是游戏音 且 游戏音没开，退出
         if (type==0&&!isOpenSound)
