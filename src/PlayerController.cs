@@ -133,7 +133,7 @@ public class PlayerController : MonoSingleton<PlayerController>
                 return;
             }
             GameData.speedLevel++;
-            ChangeSpeed(GameData.startSpeed + GameData.speedLevel * speedStep, speedStepTime);
+            ChangeSpeed(RunSpeed(), speedStepTime);
             UIManager.instance.ShowMaxSpeedUI();
             if (GameData.speedLevel == GameData.maxSpeedLevel)
             {
@@ -175,6 +175,10 @@ public class PlayerController : MonoSingleton<PlayerController>
     public void OnGameContinue()
     {
         splineController.Speed = pauseSpeed;
+        if (!isCrashed)
+        {
+            ChangeSpeed(RunSpeed(), speedStepTime);
+        }
         UIManager.instance.OnContinueUI();
     }
 
@@ -215,7 +219,15 @@ public class PlayerController : MonoSingleton<PlayerController>
     {
         isReviveUsed = true;
         isCrashed = false;
-        splineController.Speed = GameData.startSpeed + GameData.speedLevel * speedStep;
+        splineController.Speed = RunSpeed();
+    }
+
+    /// <summary>
+    /// The run's speed: the start speed and a step for each speed door passed.
+    /// </summary>
+    float RunSpeed()
+    {
+        return GameData.startSpeed + GameData.speedLevel * speedStep;
     }
 
     void SetTurn(float angle)

@@ -18,7 +18,6 @@ public static class UnityPlayer
     const float WallOffset = 8f;
     const float AheadRange = 300f;
     static Transform ui;
-    static Image blackImage;
     static Transform roadContainer;
     static PlayerController player;
 
@@ -93,10 +92,10 @@ public static class UnityPlayer
                 break;
             case "state":
                 SplineController controller = player.splineController;
-                Console.WriteLine(string.Format("state: level={0} isStart={1} isPause={2} distance={3:f1} maxDistance={4:f1} speedLevel={5} isInvincible={6} crystals={7} speed={8:f1} position={9:f4} turn={10:f0}",
+                Console.WriteLine(string.Format("state: level={0} isStart={1} isPause={2} distance={3:f1} maxDistance={4:f1} speedLevel={5} isInvincible={6} crystals={7} speed={8:f1} position={9:f4} turn={10:f0} skybox={11}",
                     LevelManager.instance.CurrLevel, GameData.isStart, GameData.isPause, GameData.distance, GameData.maxDistance, GameData.speedLevel,
                     GameData.isInvincible, ui.Find("CollectData/collectCount").GetComponent<Text>().text, controller.Speed, controller.RelativePosition,
-                    player.transform.Find("Model").localEulerAngles.z));
+                    player.transform.Find("Model").localEulerAngles.z, Camera.main.GetComponent<Skybox>().material.name));
                 break;
             case "ahead":
                 Ahead();
@@ -121,14 +120,53 @@ public static class UnityPlayer
         return component;
     }
 
-    // The black overlay covers the whole screen: while it takes raycasts, nothing under it can be touched.
+    // A touch lands on the topmost thing under it: an active full-screen graphic that takes raycasts and is drawn
+    // later (above PATH, not inside it) covers PATH.
     static bool IsFree(string path)
     {
-        if (blackImage.raycastTarget)
+        Transform target = ui.Find(path);
+        Graphic cover = null;
+        bool isPassed = false;
+        Stack<Transform> nodes = new Stack<Transform>();
+        nodes.Push(ui);
+        while (nodes.Count > 0)
         {
-            Console.WriteLine("not pressed: " + path + " is covered by blackImage");
+            Transform node = nodes.Pop();
+            if (node == target)
+            {
+                isPassed = true;
+                continue;
+            }
+            Graphic graphic = node.GetComponent<Graphic>();
+            if (isPassed && graphic != null && graphic.raycastTarget && node.gameObject.activeInHierarchy && graphic.rectTransform.sizeDelta == FullScreen())
+            {
+                cover = graphic;
+            }
+            for (int i = node.childCount - 1; i >= 0; i--)
+            {
+                nodes.Push(node.GetChild(i));
+            }
         }
-        return !blackImage.raycastTarget;
+        if (cover != null)
+        {
+            Console.WriteLine("not pressed: " + path + " is covered by " + cover.name);
+            return false;
+        }
+        // Something scaled to nothing has no area on the screen to touch.
+        for (Transform node = target; node != null; node = node.parent)
+        {
+            if (node.localScale == Vector3.zero)
+            {
+                Console.WriteLine("not pressed: " + path + " has no size on the screen");
+                return false;
+            }
+        }
+        return true;
+    }
+
+    static Vector2 FullScreen()
+    {
+        return new Vector2(Screen.width, Screen.height);
     }
 
     static bool IsUsable(Selectable selectable, string path)
@@ -155,7 +193,8 @@ public static class UnityPlayer
         Slider slider = target.GetComponent<Slider>();
         Toggle toggle = target.GetComponent<Toggle>();
         Selectable selectable = target.GetComponent<Selectable>();
-        text += graphic != null ? " alpha=" + graphic.color.a.ToString("f2") : "";
+        text += target is RectTransform ? " width=" + ((RectTransform)target).sizeDelta.x : "";
+        text += graphic != null ? " color=" + graphic.color : "";
         text += label != null ? " text=" + label.text : "";
         text += slider != null ? " value=" + slider.value + " max=" + slider.maxValue : "";
         text += toggle != null ? " isOn=" + toggle.isOn : "";
@@ -227,7 +266,6 @@ public static class UnityPlayer
         GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
         canvas.tag = TagConfig.UIManager;
         ui = canvas.transform;
-        blackImage = UI("blackImage", typeof(Image)).GetComponent<Image>();
         UI("CurrLevel", typeof(Text), typeof(Animator), typeof(LevelAnimationEvent)).GetComponent<Animator>().SetClip("animation", 1.5f,
             new AnimationEvent { time = 0.5f, functionName = "changeText" }, new AnimationEvent { time = 1.5f, functionName = "changeTextComplete" });
         UI("NewDistanceText/multiple", typeof(Text));
@@ -285,6 +323,11 @@ public static class UnityPlayer
             UI(piece + "/add", typeof(Image));
             UI(piece + "/equip", typeof(Image));
             UI(piece + "/button", typeof(Button));
+        }
+        // Full-screen covers, on top of what comes before them.
+        foreach (string cover in new[] { "FirstUsePanel", "AdsPanel", "blackImage" })
+        {
+            UI(cover, typeof(Image)).GetComponent<RectTransform>().sizeDelta = FullScreen();
         }
         ui.Find("SetPanel").localScale = Vector3.zero;
         ui.Find("ShopPanel").localScale = Vector3.zero;
