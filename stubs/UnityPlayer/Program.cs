@@ -214,8 +214,15 @@ public static class UnityPlayer
                 continue;
             }
             string kind = collider.CompareTag(TagConfig.Obstacle) ? "obstacle" : collider.CompareTag(TagConfig.Collect) ? "crystal" : null;
-            float turn = Mathf.Repeat(Mathf.Atan2(local.x, -local.y) * Mathf.Rad2Deg, 360f);
-            string where = kind == null ? "" : " turn " + turn.ToString("f0");
+            string where = "";
+            if (kind != null)
+            {
+                // The turn round the tube is read where the piece stands on the road, as the player's is.
+                Transform piece = collider.GetComponentInParent<Obstacle>().transform;
+                Quaternion roadFrame = Quaternion.LookRotation(piece.forward, player.splineController.Spline.transform.up);
+                Vector3 round = Quaternion.Inverse(roadFrame) * (collider.transform.position - piece.position);
+                where = " turn " + Mathf.Repeat(Mathf.Atan2(round.x, -round.y) * Mathf.Rad2Deg, 360f).ToString("f0");
+            }
             kind = kind ?? (collider.CompareTag(TagConfig.EnterDoor) || collider.CompareTag(TagConfig.ExitDoor) ? collider.tag : "speedDoor");
             pieces.Add(local.z, "ahead: " + kind + " " + local.z.ToString("f0") + where);
         }
