@@ -79,9 +79,9 @@ public class PlayerController : MonoSingleton<PlayerController>
         if (GameData.isMaxSpeed)
         {
             float blinkAt = unstoppableTime - unstoppableBlinkTime;
-            bool isBlinkReached = GameData.maxSpeedTime < blinkAt;
+            bool isBeforeBlink = GameData.maxSpeedTime < blinkAt;
             GameData.maxSpeedTime += Time.deltaTime;
-            if (isBlinkReached && GameData.maxSpeedTime >= blinkAt)
+            if (isBeforeBlink && GameData.maxSpeedTime >= blinkAt)
             {
                 UIManager.instance.OnFadeUnstoppableImages();
             }

@@ -41,11 +41,6 @@ namespace DG.Tweening
             }
         }
 
-        public bool IsActive()
-        {
-            return !killed;
-        }
-
         // Reads the start value from the getter.
         internal abstract void Begin();
 

@@ -30,8 +30,6 @@ namespace UnityEngine
         private bool playing;
         private float playedTime;
 
-        public bool isPlaying { get { return playing; } }
-
         public void Play()
         {
             if (IsNull(clip))

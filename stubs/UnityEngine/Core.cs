@@ -35,10 +35,6 @@ namespace UnityEngine
 
         public static bool operator !=(Object x, Object y) { return !(x == y); }
 
-        public static implicit operator bool(Object o) { return !IsNull(o); }
-
-        public override string ToString() { return name; }
-
         // A plain field-wise copy; GameObjects and Components are copied by Copier instead.
         internal virtual Object CloneAsset()
         {
@@ -52,11 +48,6 @@ namespace UnityEngine
         public static Object Instantiate(Object original)
         {
             return Copier.Copy(original, null, false);
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Copier.Copy(original, null, false);
         }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
@@ -145,12 +136,6 @@ namespace UnityEngine
             }
             return null;
         }
-    }
-
-    public enum Space
-    {
-        World,
-        Self
     }
 
     public class GameObject : Object
@@ -269,19 +254,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T[] GetComponents<T>()
-        {
-            List<T> list = new List<T>();
-            foreach (Component c in components)
-            {
-                if (c is T t)
-                {
-                    list.Add(t);
-                }
-            }
-            return list.ToArray();
-        }
-
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             List<T> list = new List<T>();
@@ -382,23 +354,15 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
-        public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return owner.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
         public bool CompareTag(string tag) { return owner.CompareTag(tag); }
-        public void SendMessage(string methodName) { owner.SendMessage(methodName); }
     }
 
     public class Behaviour : Component
     {
         private bool isEnabled = true;
-
-        public bool enabled
-        {
-            get { return isEnabled; }
-            set { isEnabled = value; }
-        }
 
         public bool isActiveAndEnabled { get { return isEnabled && owner.activeInHierarchy; } }
 
@@ -531,12 +495,6 @@ namespace UnityEngine
             set { localRotation = ReferenceEquals(parentTransform, null) ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 localEulerAngles
         {
             get { return ownLocalRotation.eulerAngles; }
@@ -549,7 +507,6 @@ namespace UnityEngine
         }
 
         public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Transform parent
@@ -640,32 +597,6 @@ namespace UnityEngine
             Vector3 inParent = ReferenceEquals(parentTransform, null) ? p : parentTransform.InverseTransformPoint(p);
             Vector3 v = Quaternion.Inverse(ownLocalRotation) * (inParent - ownLocalPosition);
             return new Vector3(SafeDivide(v.x, ownLocalScale.x), SafeDivide(v.y, ownLocalScale.y), SafeDivide(v.z, ownLocalScale.z));
-        }
-
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-        {
-            Turn(Quaternion.Euler(eulers), relativeTo);
-        }
-
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-        {
-            Turn(Quaternion.AngleAxis(angle, axis), relativeTo);
-        }
-
-        private void Turn(Quaternion q, Space relativeTo)
-        {
-            if (relativeTo == Space.Self)
-            {
-                localRotation = ownLocalRotation * q;
-            }
-            else
-            {
-                rotation = q * rotation;
-            }
         }
 
         private static float SafeDivide(float a, float b) { return b == 0f ? 0f : a / b; }

@@ -9,12 +9,6 @@ namespace UnityEngine
         private bool isEnabled = true;
         internal int id = ++TriggerCheck.nextId;
 
-        public bool enabled
-        {
-            get { return isEnabled; }
-            set { isEnabled = value; }
-        }
-
         public bool isTrigger { get; set; }
 
         private Rigidbody body;
@@ -138,7 +132,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
     }
 
     internal static class TriggerCheck

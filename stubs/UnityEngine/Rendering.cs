@@ -23,12 +23,6 @@ namespace UnityEngine
 
         internal override Object CloneAsset() { return new Material(this); }
 
-        public Color color
-        {
-            get { return GetColor("_Color"); }
-            set { SetColor("_Color", value); }
-        }
-
         public Color GetColor(string name)
         {
             Color c;
@@ -44,20 +38,11 @@ namespace UnityEngine
         }
 
         public void SetFloat(string name, float value) { floats[name] = value; }
-
-        public bool HasProperty(string name) { return colors.ContainsKey(name) || floats.ContainsKey(name); }
     }
 
     public class Renderer : Component
     {
-        private bool isEnabled = true;
         private Material[] store = new Material[0];
-
-        public bool enabled
-        {
-            get { return isEnabled; }
-            set { isEnabled = value; }
-        }
 
         public Material material
         {
@@ -69,18 +54,6 @@ namespace UnityEngine
         {
             get { return (Material[])store.Clone(); }
             set { store = value == null ? new Material[0] : (Material[])value.Clone(); }
-        }
-
-        public Material sharedMaterial
-        {
-            get { return material; }
-            set { material = value; }
-        }
-
-        public Material[] sharedMaterials
-        {
-            get { return materials; }
-            set { materials = value; }
         }
     }
 

@@ -17,8 +17,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Write(message); }
-        public static void LogWarning(object message) { Write(message); }
-        public static void LogError(object message) { Write(message); }
 
         private static void Write(object message)
         {
@@ -28,11 +26,6 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class HideInInspector : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute
     {
     }
 
@@ -129,8 +122,6 @@ namespace UnityEngine
         public static void SetString(string key, string value) { Values[key] = new KeyValuePair<string, object>(StringKind, value ?? ""); }
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
-        public static void DeleteAll() { Values.Clear(); }
 
         public static void Save()
         {
