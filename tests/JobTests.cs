@@ -7,8 +7,8 @@ using Xunit;
 /// </summary>
 public class JobTests
 {
-    private const string Gravity = "int ControlType 1";
-    private const string Start = "click StartPanel/StartBtn";
+    private const string Gravity = PlayerRun.Gravity;
+    private const string Start = PlayerRun.ClickStart;
 
     private static bool IsShown(string line)
     {

@@ -12,6 +12,8 @@ using System.Text.RegularExpressions;
 /// </summary>
 public class PlayerRun
 {
+    public const string Gravity = "int ControlType 1";
+    public const string ClickStart = "click StartPanel/StartBtn";
     private readonly string prefsPath = Path.GetTempFileName();
     private Process process;
     public readonly List<string> Log = new List<string>();

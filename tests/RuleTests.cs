@@ -11,8 +11,8 @@ using Xunit;
 /// </summary>
 public class RuleTests
 {
-    private const string Gravity = "int ControlType 1";
-    private const string Start = "click StartPanel/StartBtn";
+    private const string Gravity = PlayerRun.Gravity;
+    private const string Start = PlayerRun.ClickStart;
 
     [Fact]
     public void TheLastLevelReturnsToTheStartPanel()

@@ -17,6 +17,8 @@ public static class UnityPlayer
     // The player and the pieces sit this far from the tube's axis.
     const float WallOffset = 8f;
     const float AheadRange = 300f;
+    // A door's trigger: across the whole tube, deep enough that no frame's step jumps it.
+    static readonly Vector3 DoorSize = new Vector3(2 * TubeRadius, 2 * TubeRadius, 6);
     static Transform ui;
     static Transform roadContainer;
     static PlayerController player;
@@ -366,7 +368,7 @@ public static class UnityPlayer
             GameObject door = Child(roadContainer, name, Vector3.zero);
             door.tag = name;
             door.AddComponent<SplineController>().Spline = spline;
-            AddTrigger<BoxCollider>(door).size = new Vector3(2 * TubeRadius, 2 * TubeRadius, 6);
+            AddTrigger<BoxCollider>(door).size = DoorSize;
         }
         GameObject camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";
@@ -403,7 +405,7 @@ public static class UnityPlayer
             {
                 // A speed door across the whole tube.
                 piece = Child(prefab.transform, "door", Vector3.zero);
-                AddTrigger<BoxCollider>(piece).size = new Vector3(2 * TubeRadius, 2 * TubeRadius, 6);
+                AddTrigger<BoxCollider>(piece).size = DoorSize;
             }
             else if (i == -1)
             {
