@@ -205,8 +205,12 @@ public class JobTests
     [Fact]
     public void TenFinishedRunsOfferTheCrystalAd()
     {
-        PlayerRun run = new PlayerRun(Gravity, "int atAddUp 10", "int CurrLevel 3");
-        string output = run.Run("wait 1", "show StartPanel/AdsRewardBtn/RewardCount", "click StartPanel/AdsRewardBtn", "wait 2");
+        PlayerRun run = new PlayerRun(Gravity, "int atAddUp 9", "int CurrLevel 3");
+        string output = run.Run("wait 1", "click StartPanel/AdsRewardBtn", Start, "wait 3", "click GamePanel/PauseBtn", "wait 1",
+            "click PausePanel/back", "wait 4", "show StartPanel/AdsRewardBtn", "show StartPanel/AdsRewardBtn/RewardCount",
+            "click StartPanel/AdsRewardBtn", "wait 2");
+        Assert.Contains("not pressed: StartPanel/AdsRewardBtn is off the screen", output);
+        Assert.Contains("pos=(-70, 55)", output);
         Assert.Contains("text=15", output);
         Assert.Contains("ad: reward 1 played", output);
         Assert.Equal("15", run.Pref("CollectCount"));

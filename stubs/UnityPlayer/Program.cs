@@ -163,6 +163,15 @@ public static class UnityPlayer
                 return false;
             }
         }
+        // The panels fill the screen, so an element stands at its anchor on the screen plus its anchoredPosition.
+        RectTransform rect = (RectTransform)target;
+        Vector2 point = (rect.anchorMin + rect.anchorMax) * 0.5f;
+        point = new Vector2(point.x * Screen.width, point.y * Screen.height) + rect.anchoredPosition;
+        if (point.x < 0 || point.x > Screen.width || point.y < 0 || point.y > Screen.height)
+        {
+            Console.WriteLine("not pressed: " + path + " is off the screen");
+            return false;
+        }
         return true;
     }
 
@@ -196,6 +205,7 @@ public static class UnityPlayer
         Toggle toggle = target.GetComponent<Toggle>();
         Selectable selectable = target.GetComponent<Selectable>();
         text += target is RectTransform ? " width=" + ((RectTransform)target).sizeDelta.x : "";
+        text += target is RectTransform ? " pos=(" + ((RectTransform)target).anchoredPosition.x + ", " + ((RectTransform)target).anchoredPosition.y + ")" : "";
         text += graphic != null ? " color=" + graphic.color : "";
         text += label != null ? " text=" + label.text : "";
         text += slider != null ? " value=" + slider.value + " max=" + slider.maxValue : "";
@@ -291,7 +301,10 @@ public static class UnityPlayer
         }
         UI("StartPanel/Logo", typeof(Image));
         UI("StartPanel/AdsRewardBtn/RewardCount", typeof(Text));
-        UI("StartPanel/AdsRewardBtn", typeof(Button));
+        // In the screen's bottom-right corner, off the screen where the code hides it.
+        RectTransform adsReward = UI("StartPanel/AdsRewardBtn", typeof(Button)).GetComponent<RectTransform>();
+        adsReward.anchorMin = adsReward.anchorMax = new Vector2(1, 0);
+        adsReward.anchoredPosition = new Vector2(70, -55);
         UI("GamePanel/PauseBtn", typeof(Image), typeof(Button));
         UI("GamePanel/LevelSlider/value", typeof(Image));
         UISlider("SetPanel/Slider", 0.5f, 2.5f);
