@@ -204,8 +204,8 @@ public static class UnityPlayer
         Slider slider = target.GetComponent<Slider>();
         Toggle toggle = target.GetComponent<Toggle>();
         Selectable selectable = target.GetComponent<Selectable>();
-        text += target is RectTransform ? " width=" + ((RectTransform)target).sizeDelta.x : "";
-        text += target is RectTransform ? " pos=(" + ((RectTransform)target).anchoredPosition.x + ", " + ((RectTransform)target).anchoredPosition.y + ")" : "";
+        RectTransform rect = target as RectTransform;
+        text += rect != null ? " width=" + rect.sizeDelta.x + " pos=(" + rect.anchoredPosition.x + ", " + rect.anchoredPosition.y + ")" : "";
         text += graphic != null ? " color=" + graphic.color : "";
         text += label != null ? " text=" + label.text : "";
         text += slider != null ? " value=" + slider.value + " max=" + slider.maxValue : "";
