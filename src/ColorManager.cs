@@ -103,6 +103,8 @@ public class ColorManager : MonoSingleton<ColorManager>
         int RandomNumber = UnityEngine.Random.Range(0, colorHs.Count);
         atColorIndex = RandomNumber == atColorIndex ? ++RandomNumber : RandomNumber;
         atColorIndex = atColorIndex == colorHs.Count ? 0 : atColorIndex;
+        // Drops the last cycle's tweens, so the list does not grow and no two tweens write one target.
+        OnTweenrKill();
 
         for (int i = 0; i < MaterialChange.Count; i++)
         {

@@ -276,7 +276,7 @@ public class CreateLevel : MonoSingleton<CreateLevel>
                 atPointValue += MinusValue;
                 // Points past the spline end wrap back to the start, which assumes the road is a
                 // closed loop.
-                atPointValue = atPointValue > myCurvySpline.Length ? atPointValue - myCurvySpline.Length : atPointValue;
+                atPointValue = atPointValue > 1f ? atPointValue - 1f : atPointValue;
                 specialLength += MinusValue;
                 currValue += MinusValue;
                 specialTime += MinusValue;
@@ -313,7 +313,7 @@ public class CreateLevel : MonoSingleton<CreateLevel>
                 blueItem.poolID = Random.Range(1, 11) == 1 ? -2 : blueItem.poolID;
                 obstacleDatas.Add(blueItem);
                 atPointValue += value;
-                atPointValue = atPointValue > myCurvySpline.Length ? atPointValue - myCurvySpline.Length : atPointValue;
+                atPointValue = atPointValue > 1f ? atPointValue - 1f : atPointValue;
                 normalLength += value;
                 currValue += value;
                 if (normalLength > normalMaxLength)
@@ -354,6 +354,7 @@ public class CreateLevel : MonoSingleton<CreateLevel>
         {
             SecondDoorValue += RotatePointSpeed;
             atPointValue += RotatePointSpeed;
+            atPointValue = atPointValue > 1f ? atPointValue - 1f : atPointValue;
             var finaldoor = new ObstacleData();
             finaldoor.poolID = 0;
             finaldoor.point = atPointValue;

@@ -75,6 +75,8 @@ public class ShopManager : MonoSingleton<ShopManager>
     /// tween makes.
     /// </summary>
     private bool isChangePiece;
+    // Slider tweens still running; the last one to complete unmutes the handlers.
+    private int changingSliders;
     public void InitShopManager()
     {
         addCollectPool = new ObjectPool(onAddCollectConstruct, null, null, null);
@@ -318,13 +320,14 @@ public class ShopManager : MonoSingleton<ShopManager>
     }
     /// <summary>
     /// Tweens over 0.5 s. The handlers are muted and screen input is blocked through blackImage
-    /// until the tween completes.
+    /// until the last running slider tween completes.
     /// </summary>
     private void OnSliderChange(Slider targetSlider, float targetValue)
     {
         MonoSingleton<UIManager>.instance.blackImage.raycastTarget = true;
         isChangePiece = true;
-        DOTween.To(() => targetSlider.value, (value) => { targetSlider.value = value; }, targetValue, 0.5f).SetAutoKill().OnComplete(() => { isChangePiece = false; MonoSingleton<UIManager>.instance.blackImage.raycastTarget = false; });
+        changingSliders++;
+        DOTween.To(() => targetSlider.value, (value) => { targetSlider.value = value; }, targetValue, 0.5f).SetAutoKill().OnComplete(() => { changingSliders--; isChangePiece = changingSliders > 0; MonoSingleton<UIManager>.instance.blackImage.raycastTarget = isChangePiece; });
     }
     private void LoadDataForColor()
     {

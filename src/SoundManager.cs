@@ -115,7 +115,8 @@ public class SoundManager : MonoSingleton<SoundManager>
 
     private static void OnSoundDisabled(object obj)
     {
-
+        SoundObject soundObject = obj as SoundObject;
+        soundObject.onStopEvent -= OnSoundStop;
     }
      private static void OnSoundStop(SoundObject soundObject)
     {

@@ -32,12 +32,15 @@ public class JobTests
     public void StartingARunLaysTheRoadAndSpeedsUp()
     {
         PlayerRun run = new PlayerRun(Gravity);
-        run.Send("wait 1", Start, "wait 1");
+        // The player idles at speed 10 on the start panel to 0.99 of the loop, so the road is laid on past its end.
+        run.Send("wait 2115", Start, "wait 1");
         string first = run.LastState();
         string width = run.Send("show GamePanel/LevelSlider/value").First(IsShown);
-        string[] later = run.Send("ahead", "wait 2", "show GamePanel/LevelSlider/value").ToArray();
+        string[] later = run.Send("wait 2", "ahead", "show GamePanel/LevelSlider/value").ToArray();
         Assert.Contains("isStart=True", first);
         Assert.Contains(later, line => line.StartsWith("ahead: obstacle"));
+        string[] distances = later.Where(line => line.StartsWith("ahead:")).Select(line => line.Split(' ')[2]).ToArray();
+        Assert.Equal(distances.Distinct(), distances);
         Assert.True(PlayerRun.Value(later.Last(), "speed") > PlayerRun.Value(first, "speed"));
         Assert.True(PlayerRun.Value(later.Last(), "distance") > PlayerRun.Value(first, "distance"));
         Assert.True(PlayerRun.Value(later.First(IsShown), "width") > PlayerRun.Value(width, "width"));

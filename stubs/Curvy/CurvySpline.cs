@@ -1,5 +1,4 @@
 // Stand-in for Curvy (FluffyUnderware.Curvy): a spline of straight segments through control points, parametrised by arc length.
-using System;
 using UnityEngine;
 
 namespace FluffyUnderware.Curvy
@@ -85,7 +84,7 @@ namespace FluffyUnderware.Curvy
         }
 
         // Finds the segment (of non-zero length) holding the share `relative` of the length, and the fraction along it.
-        // segment = -1 when the spline has no length.
+        // segment = -1 when the spline has no length. `relative` is clamped to 0..1; the SplineController wraps round a closed loop.
         private void Locate(Vector3[] points, float relative, out int segment, out float t)
         {
             int count = SegmentCount(points);
@@ -102,7 +101,7 @@ namespace FluffyUnderware.Curvy
             {
                 return;
             }
-            float r = Closed ? relative - (float)Math.Floor(relative) : Mathf.Clamp01(relative);
+            float r = Mathf.Clamp01(relative);
             float distance = r * total;
             for (int i = 0; i < count; i++)
             {
