@@ -72,6 +72,7 @@ public class PlayerRun
             float turn = Value(view.Last(), "turn");
             List<float> obstacles = Pieces(view, "obstacle");
             List<float> crystals = Pieces(view, "crystal");
+            List<float> close = Pieces(view, "obstacle", 15);
             float target = turn;
             if (seek && obstacles.Count > 0)
             {
@@ -87,7 +88,9 @@ public class PlayerRun
                 target = crystals[0];
             }
             float delta = ((target - turn) % 360 + 540) % 360 - 180;
-            float tilt = Math.Clamp(delta / (15 * 1.3f * 3), -1, 1);
+            // Near an obstacle, a turn clear of it is held until it passes, rather than swung through it.
+            bool hold = !seek && close.Count > 0 && close.Min(o => Gap(turn, o)) > 20;
+            float tilt = hold ? 0 : Math.Clamp(delta / (15 * 1.3f * 3), -1, 1);
             if (Send("tilt " + tilt.ToString(CultureInfo.InvariantCulture), "wait 0.05").Any(until) || process.HasExited)
             {
                 return;
@@ -130,9 +133,9 @@ public class PlayerRun
         return Math.Abs(((a - b) % 360 + 540) % 360 - 180);
     }
 
-    private static List<float> Pieces(List<string> view, string kind)
+    private static List<float> Pieces(List<string> view, string kind, float range = 130)
     {
-        return view.Select(line => Regex.Match(line, "^ahead: " + kind + @" (\d+) turn (\d+)")).Where(m => m.Success && float.Parse(m.Groups[1].Value) < 130)
+        return view.Select(line => Regex.Match(line, "^ahead: " + kind + @" (\d+) turn (\d+)")).Where(m => m.Success && float.Parse(m.Groups[1].Value) < range)
             .Select(m => float.Parse(m.Groups[2].Value)).ToList();
     }
 
