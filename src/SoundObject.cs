@@ -7,7 +7,7 @@ using UnityEngine;
 public class SoundObject : MonoBehaviour
 {
     /// <summary>
-    /// Raised once when the sound stops, then cleared, so a reused object goes back to the pool once.
+    /// Raised when the sound stops; SoundManager's pool removes its handler when it takes the object back.
     /// </summary>
     public event Action<SoundObject> onStopEvent;
     private AudioSource audioSource;
@@ -38,11 +38,9 @@ public class SoundObject : MonoBehaviour
             Destroy(gameObject);
             return;
         }
-        Action<SoundObject> stopEvent = onStopEvent;
-        onStopEvent = null;
-        if (stopEvent != null)
+        if (onStopEvent != null)
         {
-            stopEvent(this);
+            onStopEvent(this);
         }
     }
 }
