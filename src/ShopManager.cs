@@ -81,7 +81,7 @@ public class ShopManager : MonoSingleton<ShopManager>
     {
         addCollectPool = new ObjectPool(onAddCollectConstruct, null, null, null);
 
-        Transform t = MonoSingleton<UIManager>.instance.UIManagerTransform;
+        Transform t = UIManager.instance.UIManagerTransform;
         myCollectCountText = t.Find("CollectData/collectCount").GetComponent<Text>();
         myCollectCount = PlayerPrefs.GetInt("CollectCount", 0);
         myCollectCountText.text = myCollectCount.ToString();
@@ -90,7 +90,7 @@ public class ShopManager : MonoSingleton<ShopManager>
         speedSlider = LeftPanel.Find("SpeedSlider").GetComponent<Slider>();
         speedSlider.onValueChanged.AddListener((value) =>
         {
-            MonoSingleton<SoundManager>.instance.Play(MonoSingleton<SoundManager>.instance.levelSelect, 0);
+            SoundManager.instance.Play(SoundManager.instance.levelSelect, 0);
         });
         colorH = LeftPanel.Find("ColorH").GetComponent<Slider>();
         Interactables[0] = LeftPanel.Find("ColorH/Background").GetComponent<Image>();
@@ -162,7 +162,7 @@ public class ShopManager : MonoSingleton<ShopManager>
     }
     public void OnClickSelectColor(Index index)
     {
-        MonoSingleton<SoundManager>.instance.Play(MonoSingleton<SoundManager>.instance.Sound_Click, 0);
+        SoundManager.instance.Play(SoundManager.instance.Sound_Click, 0);
 
         // Shrink the previous selection back to 1 before switching; the new selection grows to
         // 1.2.
@@ -187,7 +187,7 @@ public class ShopManager : MonoSingleton<ShopManager>
             float _v = 0;
             // Preview the selected piece on the road's emission while browsing.
             Color.RGBToHSV(colorPieces[selectIndex].color.color, out _h, out _s, out _v);
-            MonoSingleton<CreateLevel>.instance.myRoadMaterialUp.SetColor("_EmissionColor", Color.HSVToRGB(_h, _s, _v));
+            CreateLevel.instance.myRoadMaterialUp.SetColor("_EmissionColor", Color.HSVToRGB(_h, _s, _v));
             OnSliderChange(colorH, _h);
             OnSliderChange(colorS, _s);
 
@@ -213,22 +213,22 @@ public class ShopManager : MonoSingleton<ShopManager>
     }
     private void OnEquip()
     {
-        MonoSingleton<SoundManager>.instance.Play(MonoSingleton<SoundManager>.instance.Sound_Click, 0);
+        SoundManager.instance.Play(SoundManager.instance.Sound_Click, 0);
         colorPieces[selectIndex].equip.gameObject.SetActive(true);
         atEquipData[selectIndex] = 1;
         ShowButton(1);
     }
     private void UnEquip()
     {
-        MonoSingleton<SoundManager>.instance.Play(MonoSingleton<SoundManager>.instance.Sound_Click, 0);
+        SoundManager.instance.Play(SoundManager.instance.Sound_Click, 0);
         colorPieces[selectIndex].equip.gameObject.SetActive(false);
         atEquipData[selectIndex] = 0;
         ShowButton(2);
     }
     private void OnBuy()
     {
-        MonoSingleton<AdvertisementHelper>.instance.OnSendRecord("解锁颜色");
-        MonoSingleton<SoundManager>.instance.Play(MonoSingleton<SoundManager>.instance.Sound_Click, 0);
+        AdvertisementHelper.instance.OnSendRecord("解锁颜色");
+        SoundManager.instance.Play(SoundManager.instance.Sound_Click, 0);
         // Increment and append before OnEquip. selectIndex equals the old unLockCount, so OnEquip
         // writes atEquipData[selectIndex], which would be out of range without the Add.
         unLockCount++;
@@ -295,14 +295,14 @@ public class ShopManager : MonoSingleton<ShopManager>
         {
             return;
         }
-        MonoSingleton<SoundManager>.instance.Play(MonoSingleton<SoundManager>.instance.levelSelect, 0);
+        SoundManager.instance.Play(SoundManager.instance.levelSelect, 0);
         float _h = 0;
         float _s = 0;
         float _v = 0;
         Color.RGBToHSV(colorPieces[selectIndex].color.color, out _h, out _s, out _v);
 
         colorPieces[selectIndex].color.color = Color.HSVToRGB(value, _s, _v);
-        MonoSingleton<CreateLevel>.instance.myRoadMaterialUp.SetColor("_EmissionColor", Color.HSVToRGB(value, _s, _v));
+        CreateLevel.instance.myRoadMaterialUp.SetColor("_EmissionColor", Color.HSVToRGB(value, _s, _v));
     }
     private void OnColorSChange(float value)
     {
@@ -310,13 +310,13 @@ public class ShopManager : MonoSingleton<ShopManager>
         {
             return;
         }
-        MonoSingleton<SoundManager>.instance.Play(MonoSingleton<SoundManager>.instance.levelSelect, 0);
+        SoundManager.instance.Play(SoundManager.instance.levelSelect, 0);
         float _h = 0;
         float _s = 0;
         float _v = 0;
         Color.RGBToHSV(colorPieces[selectIndex].color.color, out _h, out _s, out _v);
         colorPieces[selectIndex].color.color = Color.HSVToRGB(_h, value, _v);
-        MonoSingleton<CreateLevel>.instance.myRoadMaterialUp.SetColor("_EmissionColor", Color.HSVToRGB(_h, value, _v));
+        CreateLevel.instance.myRoadMaterialUp.SetColor("_EmissionColor", Color.HSVToRGB(_h, value, _v));
     }
     /// <summary>
     /// Tweens over 0.5 s. The handlers are muted and screen input is blocked through blackImage
@@ -324,10 +324,10 @@ public class ShopManager : MonoSingleton<ShopManager>
     /// </summary>
     private void OnSliderChange(Slider targetSlider, float targetValue)
     {
-        MonoSingleton<UIManager>.instance.blackImage.raycastTarget = true;
+        UIManager.instance.blackImage.raycastTarget = true;
         isChangePiece = true;
         changingSliders++;
-        DOTween.To(() => targetSlider.value, (value) => { targetSlider.value = value; }, targetValue, 0.5f).SetAutoKill().OnComplete(() => { changingSliders--; isChangePiece = changingSliders > 0; MonoSingleton<UIManager>.instance.blackImage.raycastTarget = isChangePiece; });
+        DOTween.To(() => targetSlider.value, (value) => { targetSlider.value = value; }, targetValue, 0.5f).SetAutoKill().OnComplete(() => { changingSliders--; isChangePiece = changingSliders > 0; UIManager.instance.blackImage.raycastTarget = isChangePiece; });
     }
     private void LoadDataForColor()
     {
@@ -358,13 +358,13 @@ public class ShopManager : MonoSingleton<ShopManager>
     }
     public void SetColorInRoad()
     {
-        MonoSingleton<ColorManager>.instance.SetAllColor(colorPieces[selectIndex].color.color);
+        ColorManager.instance.SetAllColor(colorPieces[selectIndex].color.color);
     }
     private void ApplyColor(List<float> colorH, List<float> colorS)
     {
         // Both durations scale inversely with speed. For example, the default 2.5 gives 15/2.5 = 6
         // and 5/2.5 = 2.
-        MonoSingleton<ColorManager>.instance.SetTimeAndRestart(15 / speedSlider.value, 5 / speedSlider.value);
+        ColorManager.instance.SetTimeAndRestart(15 / speedSlider.value, 5 / speedSlider.value);
         List<float> matchH = new List<float>();
         List<float> matchS = new List<float>();
         for (int i = 0; i < unLockCount; i++)
@@ -377,8 +377,8 @@ public class ShopManager : MonoSingleton<ShopManager>
         }
         // With nothing equipped, this falls back to a single hue 0, saturation 0 entry, so
         // ColorManager never gets an empty list.
-        MonoSingleton<ColorManager>.instance.colorHs = matchH.Count == 0 ? new List<float>() { 0 } : matchH;
-        MonoSingleton<ColorManager>.instance.colorSs = matchS.Count == 0 ? new List<float>() { 0 } : matchS;
+        ColorManager.instance.colorHs = matchH.Count == 0 ? new List<float>() { 0 } : matchH;
+        ColorManager.instance.colorSs = matchS.Count == 0 ? new List<float>() { 0 } : matchS;
         SetColorInRoad();
     }
 
@@ -388,7 +388,7 @@ public class ShopManager : MonoSingleton<ShopManager>
     /// </summary>
     private void SaveDataForColor()
     {
-        MonoSingleton<SoundManager>.instance.Play(MonoSingleton<SoundManager>.instance.Sound_Click, 0);
+        SoundManager.instance.Play(SoundManager.instance.Sound_Click, 0);
         List<float> allH = new List<float>();
         List<float> allS = new List<float>();
         for (int i = 0; i < unLockCount; i++)
@@ -407,7 +407,7 @@ public class ShopManager : MonoSingleton<ShopManager>
         PlayerPrefs.SetFloat("colorSpeed",  speedSlider.value);
         ApplyColor(allH, allS);
       
-        MonoSingleton<UIManager>.instance.HideShopPanel(() => { MonoSingleton<UIManager>.instance.ShowStartPanel(); });
+        UIManager.instance.HideShopPanel(() => { UIManager.instance.ShowStartPanel(); });
     }
 
 }

@@ -67,7 +67,7 @@ public class SoundManager : MonoSingleton<SoundManager>
         }
 
 
-        SoundObject soundObject = MonoSingleton<SoundManager>.instance.m_SoundPool.Get() as SoundObject;
+        SoundObject soundObject = SoundManager.instance.m_SoundPool.Get() as SoundObject;
         // Only the most recent BGM play is kept for StopBGM.
         if (name==BGM)
         {
@@ -97,7 +97,7 @@ public class SoundManager : MonoSingleton<SoundManager>
     {
         GameObject gameObject = new GameObject();
 
-        gameObject.transform.SetParent(MonoSingleton<SoundManager>.instance.transform, false);
+        gameObject.transform.SetParent(SoundManager.instance.transform, false);
         SoundObject soundObject = gameObject.AddComponent<SoundObject>() ;
         return soundObject;
     }
@@ -121,6 +121,6 @@ public class SoundManager : MonoSingleton<SoundManager>
      private static void OnSoundStop(SoundObject soundObject)
     {
       
-        MonoSingleton<SoundManager>.instance.m_SoundPool.Remove(soundObject);
+        SoundManager.instance.m_SoundPool.Remove(soundObject);
     }
 }
