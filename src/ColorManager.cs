@@ -88,11 +88,11 @@ public class ColorManager : MonoSingleton<ColorManager>
         }
         for (int i = 0; i < ImageChange.Count; i++)
         {
-            ImageChange[i].color = color; ;
+            ImageChange[i].color = color;
         }
         for (int i = 0; i < TextChange.Count; i++)
         {
-            TextChange[i].color = color; ;
+            TextChange[i].color = color;
         }
     }
     void TimerToChangeColor(object obj)

@@ -149,7 +149,7 @@ public class PlayerController : MonoSingleton<PlayerController>
         }
         else if (other.CompareTag(TagConfig.ExitDoor))
         {
-            EventSystem.Broadcast(EventDefine.GAME_SUCCESS.GetHashCode(), null);
+            EventSystem.Broadcast((int)EventDefine.GAME_SUCCESS, null);
         }
     }
 
@@ -199,7 +199,7 @@ public class PlayerController : MonoSingleton<PlayerController>
     public void FailDealWith()
     {
         CreateLevel.instance.ClearLevel();
-        EventSystem.Broadcast(EventDefine.GAME_OVER.GetHashCode(), null);
+        EventSystem.Broadcast((int)EventDefine.GAME_OVER, null);
     }
 
     public void OnGameOver()

@@ -340,7 +340,7 @@ public class ShopManager : MonoSingleton<ShopManager>
         for (int i = 0; i < unLockCount; i++)
         {
             colorPieces[i].add.gameObject.SetActive(false);
-            colorPieces[i].equip.gameObject.SetActive(atEquipData[i] == 1 ? true : false);
+            colorPieces[i].equip.gameObject.SetActive(atEquipData[i] == 1);
             colorPieces[i].color.transform.localScale = Vector3.one;
             // Value is always 1 on load; only hue and saturation are stored.
             colorPieces[i].color.color = Color.HSVToRGB(allH[i], allS[i], 1);

@@ -40,9 +40,9 @@ public class SoundManager : MonoSingleton<SoundManager>
         AllAudioClips.Add(collect, Resources.Load<AudioClip>("Music/collect"));
 
         // Sound and music default to on when nothing has been saved.
-        isOpenSound = PlayerPrefs.GetInt("isOpenSound", 1) == 1 ? true : false;
-        isOpenMusic = PlayerPrefs.GetInt("isOpenMusic", 1) == 1 ? true : false;
-        if (isOpenMusic==true)
+        isOpenSound = PlayerPrefs.GetInt("isOpenSound", 1) == 1;
+        isOpenMusic = PlayerPrefs.GetInt("isOpenMusic", 1) == 1;
+        if (isOpenMusic)
         {
             Play(BGM, 1, 0.5f, true);
         }

@@ -224,11 +224,11 @@ public class UIManager : MonoSingleton<UIManager>
         Toggle musicState = UIManagerTransform.Find("SetPanel/Music").GetComponent<Toggle>();
         // The music toggle is inverted: the toggle is on when the stored "isOpenMusic" is 0, which
         // means music is off. The default of 1 therefore shows the toggle off with music playing.
-        musicState.isOn = PlayerPrefs.GetInt("isOpenMusic", 1) == 1 ? false : true;
+        musicState.isOn = PlayerPrefs.GetInt("isOpenMusic", 1) != 1;
         musicState.onValueChanged.AddListener(OnMusicChange);
         Toggle soundState = UIManagerTransform.Find("SetPanel/Sound").GetComponent<Toggle>();
         // The sound toggle is not inverted: on means sound is enabled, and it defaults to on.
-        soundState.isOn = PlayerPrefs.GetInt("isOpenSound", 1) == 1 ? true : false;
+        soundState.isOn = PlayerPrefs.GetInt("isOpenSound", 1) == 1;
         soundState.onValueChanged.AddListener(OnSoundChange);
         Button iOKBtn = UIManagerTransform.Find("SetPanel/okBtn").GetComponent<Button>();
         iOKBtn.onClick.AddListener(OnSetOKClick);
@@ -369,7 +369,7 @@ public class UIManager : MonoSingleton<UIManager>
         HideGamePanel();
         ShowPausePanel();
         HideUnstoppable();
-        EventSystem.Broadcast(EventDefine.GAME_PAUSE.GetHashCode(), null); 
+        EventSystem.Broadcast((int)EventDefine.GAME_PAUSE, null); 
     }
     /// <summary>
     /// 继续游戏
@@ -382,7 +382,7 @@ public class UIManager : MonoSingleton<UIManager>
         HidePausePanel(() => {
 
             ShowGamePanel(() => {
-                EventSystem.Broadcast(EventDefine.GAME_CONTINUE.GetHashCode(), null);
+                EventSystem.Broadcast((int)EventDefine.GAME_CONTINUE, null);
             }); 
         });
     }
@@ -398,7 +398,7 @@ public class UIManager : MonoSingleton<UIManager>
         // Going back slows the player to the stay speed, and GAME_OVER is broadcast only once that
         // slowdown finishes.
         PlayerController.instance.SlowSpeedChange(GameData.staySpeed, GameData.staySpeedTargetTime, () => {
-            EventSystem.Broadcast(EventDefine.GAME_OVER.GetHashCode(), null);
+            EventSystem.Broadcast((int)EventDefine.GAME_OVER, null);
         });
     }
 
@@ -1035,7 +1035,7 @@ public class UIManager : MonoSingleton<UIManager>
     {
         tNewDistance.text = GameData.distance.ToString("f0");
         // The distance text is refreshed before the start broadcast and before it fades back in.
-        EventSystem.Broadcast(EventDefine.GAME_START.GetHashCode(), null);
+        EventSystem.Broadcast((int)EventDefine.GAME_START, null);
         tNewDistance.DOFade(1, uiShowTime).SetAutoKill(true);
         tNewDistance.rectTransform.DOAnchorPos(new Vector2(-480, 90), uiShowTime).SetAutoKill(true);
         iPauseBtn.DOFade(1, uiShowTime).SetAutoKill(true);
@@ -1059,7 +1059,7 @@ public class UIManager : MonoSingleton<UIManager>
         HideStartPanel(() =>
         {
             ShowGamePanel();
-            EventSystem.Broadcast(EventDefine.GAME_START.GetHashCode(), null);
+            EventSystem.Broadcast((int)EventDefine.GAME_START, null);
         });
     }
 }
