@@ -68,7 +68,6 @@ public class LevelManager : MonoSingleton<LevelManager>
 
     CurvySpline GetCurrRoad()
     {
-        CurvySpline curvySpline = roadList[CurrLevel].Find("Road").GetComponent<CurvySpline>();
-        return curvySpline;
+        return roadList[CurrLevel].Find("Road").GetComponent<CurvySpline>();
     }
 }

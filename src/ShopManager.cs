@@ -86,7 +86,7 @@ public class ShopManager : MonoSingleton<ShopManager>
         myCollectCount = PlayerPrefs.GetInt("CollectCount", 0);
         myCollectCountText.text = myCollectCount.ToString();
         shopRectTransform = t.Find("ShopPanel").GetComponent<RectTransform>();
-        Transform LeftPanel = t.Find("ShopPanel/leftPanel").transform;
+        Transform LeftPanel = t.Find("ShopPanel/leftPanel");
         speedSlider = LeftPanel.Find("SpeedSlider").GetComponent<Slider>();
         speedSlider.onValueChanged.AddListener((value) =>
         {
@@ -112,7 +112,7 @@ public class ShopManager : MonoSingleton<ShopManager>
         allButtons.Add(btnBuy);
         allButtons.Add(btnUnequip);
         allButtons.Add(btnEquip);
-        Transform RightPanel = t.Find("ShopPanel/rightPanel").transform;
+        Transform RightPanel = t.Find("ShopPanel/rightPanel");
         for (int i = 0; i < RightPanel.childCount; i++)
         {
             ColorPiece colorPiece = new ColorPiece();
@@ -139,8 +139,7 @@ public class ShopManager : MonoSingleton<ShopManager>
     }
     private object onAddCollectConstruct()
     {
-        AddCollect addCollect = GameObject.Instantiate( Resources.Load<GameObject>("addCollect"), GameObject.FindGameObjectWithTag(TagConfig.CollectContainer).transform).GetComponent<AddCollect>();
-        return addCollect;
+        return GameObject.Instantiate( Resources.Load<GameObject>("addCollect"), GameObject.FindGameObjectWithTag(TagConfig.CollectContainer).transform).GetComponent<AddCollect>();
     }
     /// <summary>
     /// Count is negative for purchases (OnBuy passes -price). The total is saved right away, and
@@ -182,11 +181,8 @@ public class ShopManager : MonoSingleton<ShopManager>
         else
         {
             OpenCloseInteractable(true);
-            float _h = 0;
-            float _s = 0;
-            float _v = 0;
             // Preview the selected piece on the road's emission while browsing.
-            Color.RGBToHSV(colorPieces[selectIndex].color.color, out _h, out _s, out _v);
+            Color.RGBToHSV(colorPieces[selectIndex].color.color, out float _h, out float _s, out float _v);
             CreateLevel.instance.myRoadMaterialUp.SetColor("_EmissionColor", Color.HSVToRGB(_h, _s, _v));
             OnSliderChange(colorH, _h);
             OnSliderChange(colorS, _s);
@@ -249,10 +245,7 @@ public class ShopManager : MonoSingleton<ShopManager>
         List<float> allS = new List<float>();
         for (int i = 0; i < unLockCount; i++)
         {
-            float _h = 0;
-            float _s = 0;
-            float _v = 0;
-            Color.RGBToHSV(colorPieces[i].color.color, out _h, out _s, out _v);
+            Color.RGBToHSV(colorPieces[i].color.color, out float _h, out float _s, out float _v);
             allH.Add(_h);
             allS.Add(_s);
         }
@@ -296,10 +289,7 @@ public class ShopManager : MonoSingleton<ShopManager>
             return;
         }
         SoundManager.instance.Play(SoundManager.instance.levelSelect, 0);
-        float _h = 0;
-        float _s = 0;
-        float _v = 0;
-        Color.RGBToHSV(colorPieces[selectIndex].color.color, out _h, out _s, out _v);
+        Color.RGBToHSV(colorPieces[selectIndex].color.color, out float _h, out float _s, out float _v);
 
         colorPieces[selectIndex].color.color = Color.HSVToRGB(value, _s, _v);
         CreateLevel.instance.myRoadMaterialUp.SetColor("_EmissionColor", Color.HSVToRGB(value, _s, _v));
@@ -311,10 +301,7 @@ public class ShopManager : MonoSingleton<ShopManager>
             return;
         }
         SoundManager.instance.Play(SoundManager.instance.levelSelect, 0);
-        float _h = 0;
-        float _s = 0;
-        float _v = 0;
-        Color.RGBToHSV(colorPieces[selectIndex].color.color, out _h, out _s, out _v);
+        Color.RGBToHSV(colorPieces[selectIndex].color.color, out float _h, out float _s, out float _v);
         colorPieces[selectIndex].color.color = Color.HSVToRGB(_h, value, _v);
         CreateLevel.instance.myRoadMaterialUp.SetColor("_EmissionColor", Color.HSVToRGB(_h, value, _v));
     }
@@ -393,10 +380,7 @@ public class ShopManager : MonoSingleton<ShopManager>
         List<float> allS = new List<float>();
         for (int i = 0; i < unLockCount; i++)
         {
-            float _h = 0;
-            float _s = 0;
-            float _v = 0;
-            Color.RGBToHSV(colorPieces[i].color.color, out _h, out _s, out _v);
+            Color.RGBToHSV(colorPieces[i].color.color, out float _h, out float _s, out float _v);
             allH.Add(_h);
             allS.Add(_s);
         }

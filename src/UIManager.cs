@@ -188,7 +188,7 @@ public class UIManager : MonoSingleton<UIManager>
             AdvertisementHelper.instance.OnSendRecord("水晶奖励广告");
             // The reward button slides off screen as soon as the ad is requested, whatever the
             // result.
-            DOTweenModuleUI.DOAnchorPos(AdsRewardRect, new Vector2(70, -55), uiShowTime).SetAutoKill(true);
+            AdsRewardRect.DOAnchorPos(new Vector2(70, -55), uiShowTime).SetAutoKill(true);
         });
         RewardCount = UIManagerTransform.Find("StartPanel/AdsRewardBtn/RewardCount").GetComponent<Text>();
 
