@@ -249,8 +249,8 @@ public class CreateLevel : MonoSingleton<CreateLevel>
 
         float atPointValue = playPoint + DoorLength;
         int RotateRandom = Random.Range(1, 3) == 1 ? 1 : -1;
-        bool TypeLeft = false;
-        bool TypeRight = false;
+        bool isNormalRunDone = false;
+        bool isSpecialRun = false;
 
         
 
@@ -258,11 +258,11 @@ public class CreateLevel : MonoSingleton<CreateLevel>
         float forwordSpeed = 1f + level * 0.025f > 3f ? 3f : 1f + level * 0.025f;
         while (currValue < maxRoad)
         {
-            if (TypeRight)
+            if (isSpecialRun)
             {
                 // Turn step per special piece is the level clamped to 15..40 degrees.
-                float speedKB = level < 15 ? 15 : level > 40 ? 40 : level;
-                RotateValue += speedKB * RotateRandom;
+                float turnStep = level < 15 ? 15 : level > 40 ? 40 : level;
+                RotateValue += turnStep * RotateRandom;
 
                 ObstacleData obstacleData = new ObstacleData();
                 obstacleData.poolID = SpecialType;
@@ -272,14 +272,14 @@ public class CreateLevel : MonoSingleton<CreateLevel>
                 obstacleData.materialType = MaterialType;
                 obstacleDatas.Add(obstacleData);
                 //下一个障碍的出现点
-                float MinusValue = RotatePointSpeed * 2.6f;
-                atPointValue += MinusValue;
+                float specialStep = RotatePointSpeed * 2.6f;
+                atPointValue += specialStep;
                 // Points past the spline end wrap back to the start, which assumes the road is a
                 // closed loop.
                 atPointValue = atPointValue > 1f ? atPointValue - 1f : atPointValue;
-                specialLength += MinusValue;
-                currValue += MinusValue;
-                specialTime += MinusValue;
+                specialLength += specialStep;
+                currValue += specialStep;
+                specialTime += specialStep;
                 // Turn direction flips randomCount times per special run. A run of 0.04 with 4
                 // flips flips every 0.01.
                 if (specialTime > changeTimeValue)
@@ -295,7 +295,7 @@ public class CreateLevel : MonoSingleton<CreateLevel>
                     changeTimeValue = specialMaxLength / randomCount;
                     //获取随机的障碍物种类
                     SpecialType = useSpecial[Random.Range(0, useSpecial.Length)];
-                    TypeRight = false;
+                    isSpecialRun = false;
                 }
             }
             else
@@ -308,10 +308,9 @@ public class CreateLevel : MonoSingleton<CreateLevel>
                 obstacle.point = atPointValue;
                 //小障碍正常摆放，无角度
                 obstacle.angle = -1;
-                var blueItem = obstacle;
                 //生成门相关
-                blueItem.poolID = Random.Range(1, 11) == 1 ? -2 : blueItem.poolID;
-                obstacleDatas.Add(blueItem);
+                obstacle.poolID = Random.Range(1, 11) == 1 ? -2 : obstacle.poolID;
+                obstacleDatas.Add(obstacle);
                 atPointValue += value;
                 atPointValue = atPointValue > 1f ? atPointValue - 1f : atPointValue;
                 normalLength += value;
@@ -324,17 +323,17 @@ public class CreateLevel : MonoSingleton<CreateLevel>
 
                     normalMaxLength = Random.Range(LevelConfig.minNormalLength, LevelConfig.maxNormalLength);
                     normalLength = 0f;
-                    // Random.Range(0, 1) always returns 0, so the mode simply alternates: a
-                    // TypeLeft run always switches to a special run.
-                    if (TypeLeft || Random.Range(0, 1) == 1)
+                    // Random.Range(0, 1) always returns 0, so every second normal run is followed by
+                    // a special run.
+                    if (isNormalRunDone || Random.Range(0, 1) == 1)
                     {
-                        TypeRight = true;
-                        TypeLeft = false;
+                        isSpecialRun = true;
+                        isNormalRunDone = false;
                     }
                     else
                     {
-                        TypeRight = false;
-                        TypeLeft = true;
+                        isSpecialRun = false;
+                        isNormalRunDone = true;
                     }
                 }
 
@@ -346,8 +345,8 @@ public class CreateLevel : MonoSingleton<CreateLevel>
         //最后的大门生成的位置
         enterDoor.RelativePosition = atPointValue;
         //创建第2个时候前面的间隙生成
-        float oneitem = 0f;
-        int twoitem = 0;
+        float collectAngle = 0f;
+        int stepCount = 0;
         // Fills the final 0.02 with pool 0 pieces at the last turn angle, adding a -1 piece at
         // angle 0 on every second step.
         while (SecondDoorValue < SecondDoorLength)
@@ -359,24 +358,23 @@ public class CreateLevel : MonoSingleton<CreateLevel>
             finaldoor.poolID = 0;
             finaldoor.point = atPointValue;
             finaldoor.angle = RotateValue;
-            var YellowItem = finaldoor;
 
-            if (twoitem % 2 == 0)
+            if (stepCount % 2 == 0)
             {
-                obstacleDatas.Add(new ObstacleData { poolID = -1, point = atPointValue, angle = oneitem });
+                obstacleDatas.Add(new ObstacleData { poolID = -1, point = atPointValue, angle = collectAngle });
             }
-            twoitem++;
-            obstacleDatas.Add(YellowItem);
+            stepCount++;
+            obstacleDatas.Add(finaldoor);
         }
         exitDoor.RelativePosition = atPointValue + 0.001f;
-        int ObstacleIndex1 = 0;
+        int spawnIndex = 0;
         // Builds one queued piece every 0.2 seconds instead of all in one frame. The lambda reads
         // obstacleDatas live, so clearing it before the timer ends changes what spawns.
         CreateTimer = TimerSystem.Start(a =>
         {
-            CreateObstacle(obstacleDatas[ObstacleIndex1].poolID, obstacleDatas[ObstacleIndex1].materialType, obstacleDatas[ObstacleIndex1].point, obstacleDatas[ObstacleIndex1].angle);
-            ObstacleIndex1++;
-            if (ObstacleIndex1 == obstacleDatas.Count)
+            CreateObstacle(obstacleDatas[spawnIndex].poolID, obstacleDatas[spawnIndex].materialType, obstacleDatas[spawnIndex].point, obstacleDatas[spawnIndex].angle);
+            spawnIndex++;
+            if (spawnIndex == obstacleDatas.Count)
             {
                 CreateTimer.Stop();
             }
