@@ -105,9 +105,9 @@ public class GameManager : MonoSingleton<GameManager>
     {
         // Saves only when the run beats the stored best; maxDistance is then reloaded, so it never
         // stays at a lower run value.
-        float temp = PlayerPrefs.GetFloat("maxDistance");
+        float savedMaxDistance = PlayerPrefs.GetFloat("maxDistance");
         GameData.maxDistance = GameData.distance;
-        if (temp < GameData.maxDistance)
+        if (savedMaxDistance < GameData.maxDistance)
         {
             PlayerPrefs.SetFloat("maxDistance", GameData.distance);
             UIManager.instance.SetMaxDistanceText(GameData.maxDistance);
