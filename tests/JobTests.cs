@@ -96,7 +96,8 @@ public class JobTests
         string unstoppable = run.LastState();
         run.Pilot(5.1f, line => false);
         string after = run.LastState();
-        Assert.Equal(3, run.Log.Count(line => line == "play Speed_Up"));
+        // Once the sprint ends the doors count afresh, so only those before it are counted.
+        Assert.Equal(3, run.Log.TakeWhile(line => line != "play unstoppable").Count(line => line == "play Speed_Up"));
         Assert.Contains("speedLevel=3 isInvincible=True", unstoppable);
         Assert.Equal(150, PlayerRun.Value(unstoppable, "speed"));
         Assert.Contains("isInvincible=False", after);
