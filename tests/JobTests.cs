@@ -77,7 +77,8 @@ public class JobTests
         PlayerRun run = new PlayerRun(Gravity);
         run.Send("wait 1", Start);
         run.Pilot(120, line => line == "play collisionObs", true);
-        string revived = run.Send("wait 1", "click AdsPanel/ads", "wait 1").Last();
+        // The ad ends as the panel hides (0.5 s); the run is read just after, before the next obstacle in line.
+        string revived = run.Send("wait 1", "click AdsPanel/ads", "wait 0.6").Last();
         run.Pilot(120, line => line == "play collisionObs", true);
         string ended = run.Send("wait 2", "show AdsPanel").First(IsShown);
         Assert.Contains("isStart=True", revived);

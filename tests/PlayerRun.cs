@@ -88,8 +88,9 @@ public class PlayerRun
                 target = crystals[0];
             }
             float delta = ((target - turn) % 360 + 540) % 360 - 180;
-            // Near an obstacle, a turn clear of it is held until it passes, rather than swung through it.
-            bool hold = !seek && close.Count > 0 && close.Min(o => Gap(turn, o)) > 20;
+            // Near an obstacle, a turn clear of it (the player's body touches a blocker up to about 25 degrees
+            // off) is held until it passes, rather than swung through it.
+            bool hold = !seek && close.Count > 0 && close.Min(o => Gap(turn, o)) > 30;
             float tilt = hold ? 0 : Math.Clamp(delta / (15 * 1.3f * 3), -1, 1);
             if (Send("tilt " + tilt.ToString(CultureInfo.InvariantCulture), "wait 0.05").Any(until) || process.HasExited)
             {
